@@ -130,13 +130,18 @@ namespace SecureMail
 		{
 			OutlookUtils.EnumSyncObjects(outlookApp, (syncObjSe) =>
 			{
-				return true;
+				((SyncObjectEvents_Event)syncObjSe).SyncEnd += OnSyncEnd;
+				syncObjects.Add(syncObjSe);
+				return false;
 			});
 		}
 
 		private void DisconnectSyncEvents()
 		{
-			syncObjects.ForEach(syncObj => { });
+			syncObjects.ForEach(syncObj => {
+				((SyncObjectEvents_Event)syncObj).SyncEnd -= OnSyncEnd;
+				Marshal.ReleaseComObject(syncObj);
+			});
 			syncObjects.Clear();
 		}
 		#endregion Events subscribe methods
@@ -159,6 +164,19 @@ namespace SecureMail
 		{
 			OutlookUtils.EnumStores(outlookApp, (store) =>
 			{
+				MAPIFolder inbox = (module.HostMajorVersion >= 14)
+					? OutlookUtils.GetDefaultFolder(store, OlDefaultFolders.olFolderInbox)
+					: OutlookUtils.GetDefaultFolder(store, OutlookUtils.GetDefaultFolderEntryID(store, OutlookUtils.PR_CE_IPM_INBOX_ENTRYID));
+				if (inbox != null)
+					AddNewMailFolder(new MailFolder(NewMailSettings.Instance.GetFolderSettings(inbox.EntryID), inbox));
+				MAPIFolder sentItems = OutlookUtils.GetSentItemFolder(store, module.HostMajorVersion);
+				if (sentItems != null)
+				{
+					Items items = sentItems.Items;
+					((ItemsEvents_Event)items).ItemAdd += OnFolderItemsAdd;
+					folderItems.Add(items);
+					Marshal.ReleaseComObject(sentItems);
+				}
 				return true;
 			});
 		}

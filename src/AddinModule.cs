@@ -145,7 +145,7 @@ namespace SecureMail {
             // ActiveInlineResponse is read late-bound, so this compiles against interop assemblies
             // that lack the property; it yields null when no inline reply is open.
             var inlineResponse = explorer.GetType().InvokeMember("ActiveInlineResponse",
-              BindingFlags.GetProperty | BindingFlags.Instance, null, explorer, null);
+              BindingFlags.GetProperty | BindingFlags.Instance | BindingFlags.Public, null, explorer, null);
             if (inlineResponse != null) {
               var mailItem = inlineResponse as Microsoft.Office.Interop.Outlook._MailItem;
               if (mailItem != null) {

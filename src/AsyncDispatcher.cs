@@ -52,6 +52,7 @@ namespace SecureMail
         internal AsyncDispatcher()
         {
             CreateParams cp = new CreateParams();
+            cp.Caption = string.Empty;
 
             // Create the actual window
             this.CreateHandle(cp);
@@ -63,7 +64,8 @@ namespace SecureMail
         
         internal void Dispose()
         {
-            this.DestroyHandle();
+            // Mono throws InvalidCastException destroying a window that is not a control's.
+            try { this.DestroyHandle(); } catch (InvalidCastException) { this.ReleaseHandle(); }
         }
         
         private void ExecuteCallback(int id)

@@ -62,7 +62,8 @@ namespace SecureMail
 			while (InternalGetMessage()) { }
 			sw.Flush();
 			receiver.CommandReceived -= OnCommandReceived;
-			receiver.DestroyHandle();
+			// Mono throws InvalidCastException destroying a window that is not a control's.
+			try { receiver.DestroyHandle(); } catch (InvalidCastException) { receiver.ReleaseHandle(); }
 			sw.Dispose();
 			fs.Dispose();
 		}

@@ -121,7 +121,7 @@ namespace SecureMail
             {
                 defFolder = store.GetType().InvokeMember("GetDefaultFolder",
                     System.Reflection.BindingFlags.InvokeMethod
-                    | System.Reflection.BindingFlags.Instance,
+                    | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public,
                     null, store, new object[] { folderType })
                     as Outlook.MAPIFolder;
             }
@@ -220,7 +220,7 @@ namespace SecureMail
             {
                 store = account.GetType().InvokeMember("DeliveryStore",
                     System.Reflection.BindingFlags.GetProperty
-                    | System.Reflection.BindingFlags.Instance,
+                    | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public,
                     null, account, null) as Outlook.Store;
             }
             catch (Exception)
