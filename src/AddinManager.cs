@@ -313,6 +313,12 @@ namespace SecureMail
 				});
 				module.UpdateControls();
 			}
+			else
+			{
+				// The dialog edits the options in place, so Cancel reads them back from the file.
+				scAccounts = SecureAccountOptions.Load();
+				scAccounts.Updated = false;
+			}
 			dlg.Dispose();
 		}
 		#endregion Dialogs

@@ -7,18 +7,15 @@
 #include <unistd.h>
 #include <sys/syscall.h>
 #include <mono/jit/jit.h>
-#include <mono/metadata/appdomain.h>
 #include <mono/metadata/assembly.h>
 #include <mono/metadata/class.h>
 #include <mono/metadata/object.h>
-#include <mono/metadata/threads.h>
 
 static MonoObject *invoke_xplatui(const char *name, int argc, void **args)
 {
     MonoImage *image = mono_image_loaded("System.Windows.Forms");
     if (!image)
         return NULL;
-    mono_thread_attach(mono_get_root_domain());
     MonoClass *xplatui = mono_class_from_name(image, "System.Windows.Forms", "XplatUI");
     MonoMethod *method = xplatui ? mono_class_get_method_from_name(xplatui, name, argc) : NULL;
     if (!method)

@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds the add-in, the stand-ins and the tests, then runs the tests under Mono on a virtual X display.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build tests/Tests.csproj -nologo -v q
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+MONO_IOMAP=all xvfb-run -a mono --debug "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow
