@@ -46,10 +46,10 @@ public class JobTests : IDisposable
     void Do(string command) { UI.Run(() => host.Execute(command)); }
 
     /// <summary>A command that opens a dialog, and the dialog.</summary>
-    T Open<T>(string command) where T : System.Windows.Forms.Form
+    T Open<T>(string command, string caption = null) where T : System.Windows.Forms.Form
     {
         UI.Post(() => host.Execute(command));
-        return UI.Form<T>();
+        return UI.Form<T>(caption);
     }
 
     string[] Folder(string name, string account = Alice)
@@ -116,6 +116,33 @@ public class JobTests : IDisposable
         dialog.Press("Cancel");
         Assert.Equal(Vault, SecureAccountOptions.Instance.FindItem(a => a.AccountEmail == Alice).SecureEmail);
         Assert.True(SecureAccountOptions.Instance.UseSeparateSendButton);
+    }
+
+    [Fact]
+    public void SettingsAddsAnAccountAndDeletesOneOnlyWhenConfirmed()
+    {
+        Start();
+        SettingsForm dialog = Open<SettingsForm>("click Settings");
+        UI.Run(() =>
+        {
+            ClickLink(dialog.Find<System.Windows.Forms.LinkLabel>("linkAddItem"));
+            dialog.Find<ExTextBox>("tbAccountAddress").Text = "carol@else.example";
+            dialog.Find<System.Windows.Forms.ListBox>("lbAccounts").SelectedIndex = 1;
+        });
+        foreach (string answer in new[] { "No", "Yes" })
+        {
+            UI.Post(() => ClickLink(dialog.Find<System.Windows.Forms.LinkLabel>("linkDeleteItem")));
+            UI.Form<System.Windows.Forms.Form>(Consts.CompanyName).Press(answer);
+        }
+        Assert.Equal(0, UI.Run(() => dialog.Find<System.Windows.Forms.ListBox>("lbAccounts").SelectedIndex));
+        dialog.Press("OK");
+        Assert.Equal(new[] { Alice, "carol@else.example" }, SecureAccountOptions.Load().Items.Select(a => a.AccountEmail));
+    }
+
+    static void ClickLink(System.Windows.Forms.LinkLabel link)
+    {
+        typeof(System.Windows.Forms.LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(link, new object[] { new System.Windows.Forms.LinkLabelLinkClickedEventArgs(link.Links[0]) });
     }
 
     [Fact]
@@ -216,9 +243,7 @@ public class JobTests : IDisposable
     {
         Start(separateButton: true);
         Do("compose alice@corp.example Nobody");
-        System.Windows.Forms.Form warning = Open<System.Windows.Forms.Form>("click Send As Private");
-        Assert.Equal(Consts.CompanyName, UI.Run(() => warning.Text));
-        warning.Press("OK");
+        Open<System.Windows.Forms.Form>("click Send As Private", Consts.CompanyName).Press("OK");
         Assert.Empty(Folder("Outbox"));
     }
 

@@ -70,10 +70,10 @@ static class UI
         }
     }
 
-    public static T Form<T>() where T : Form
+    public static T Form<T>(string caption = null) where T : Form
     {
         T form = null;
-        Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible)) != null);
+        Until(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (caption == null || f.Text == caption))) != null);
         return form;
     }
 
