@@ -18,7 +18,7 @@ static class UI
     static UI()
     {
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(DataFolder, "config"));
-        Environment.SetEnvironmentVariable("HOME", DataFolder);
+        AppDomain.CurrentDomain.DomainUnload += (sender, e) => Directory.Delete(DataFolder, true);
         ManualResetEvent ready = new ManualResetEvent(false);
         Control control = null;
         Thread thread = new Thread(() =>

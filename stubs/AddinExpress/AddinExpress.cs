@@ -208,7 +208,7 @@ namespace AddinExpress.MSO
             }
             catch (Exception e)
             {
-                Console.WriteLine("Add-in error: " + e);
+                Console.WriteLine("Add-in error: " + e.GetType().Name + ": " + e.Message);
                 return e;
             }
         }
