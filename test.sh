@@ -7,5 +7,7 @@ runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 output=$(mktemp)
 home=$(mktemp -d)  # the registry that registration writes to lies under the home folder
 trap 'rm -rf "$output" "$home"' EXIT
-HOME="$home" MONO_IOMAP=all xvfb-run -a mono --debug "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow | tee "$output"
+status=0
+HOME="$home" MONO_IOMAP=all xvfb-run -a mono --debug "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow | tee "$output" || status=$?
 awk '/Total: .*Errors: .*Failed: .*Skipped:/ { gsub(",", ""); print $3 - $5 - $7 - $9 " passed, " $5 + $7 " failed, " $9 " skipped" }' "$output"
+exit $status
