@@ -60,7 +60,7 @@ namespace Microsoft.Office.Interop.Outlook
         public Application(params string[] accounts)
         {
             Session = new NameSpace(this);
-            Explorer = new Explorer(this);
+            Explorer = new Explorer();
             foreach (string address in accounts)
                 Session.AddAccount(address);
         }
@@ -175,7 +175,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal void AddAccount(string address)
         {
-            Store store = new Store(Application, address);
+            Store store = new Store(address);
             Stores.List.Add(store);
             Accounts.List.Add(new Account(this, address, store));
         }
@@ -252,14 +252,14 @@ namespace Microsoft.Office.Interop.Outlook
         public PropertyAccessor PropertyAccessor { get; private set; }
         internal MAPIFolder Root { get; private set; }
 
-        internal Store(Application application, string name)
+        internal Store(string name)
         {
             StoreID = (++lastID).ToString("X8") + "0000000000000000000000000000000000";
             DisplayName = name;
             PropertyAccessor = new PropertyAccessor();
-            Root = new MAPIFolder(application, this, name, "\\\\" + name);
+            Root = new MAPIFolder(this, name, "\\\\" + name);
             foreach (string folder in new[] { "Inbox", "Sent Items", "Drafts", "Deleted Items", "Outbox" })
-                Root.Folders.List.Add(new MAPIFolder(application, this, folder, Root.FolderPath + "\\" + folder));
+                Root.Folders.List.Add(new MAPIFolder(this, folder, Root.FolderPath + "\\" + folder));
         }
 
         public MAPIFolder GetRootFolder() { return Root; }
@@ -287,11 +287,9 @@ namespace Microsoft.Office.Interop.Outlook
         public Store Store { get; private set; }
         public Folders Folders { get; private set; }
         public Items Items { get; private set; }
-        internal Application Application { get; private set; }
 
-        internal MAPIFolder(Application application, Store store, string name, string path)
+        internal MAPIFolder(Store store, string name, string path)
         {
-            Application = application;
             Store = store;
             Name = name;
             FolderPath = path;
@@ -337,14 +335,12 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class Explorer
     {
-        private readonly Application application;
         public Selection Selection { get; private set; }
         /// <summary>The mail being written inline in the reading pane, or null.</summary>
         public object ActiveInlineResponse { get; set; }
 
-        internal Explorer(Application application)
+        internal Explorer()
         {
-            this.application = application;
             Selection = new Selection();
         }
     }

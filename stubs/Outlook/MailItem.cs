@@ -178,7 +178,6 @@ namespace Microsoft.Office.Interop.Outlook
         public string Name { get; private set; }
         public string Address { get; private set; }
         public int Type { get; set; }
-        public bool Resolved { get; private set; }
         public AddressEntry AddressEntry { get { return new AddressEntry(Name, Address); } }
 
         /// <summary>"Name &lt;address&gt;" gives both parts; a bare address is its own name.</summary>
@@ -192,8 +191,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public bool Resolve()
         {
-            Resolved = Address.Contains("@");
-            return Resolved;
+            return Address.Contains("@");
         }
 
         public override string ToString()
@@ -266,7 +264,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         public UserProperty Add(string Name, OlUserPropertyType Type, object AddToFolderFields, object DisplayFormat)
         {
-            UserProperty property = new UserProperty(Name, Type);
+            UserProperty property = new UserProperty(Name);
             List.Add(property);
             return property;
         }
@@ -280,13 +278,11 @@ namespace Microsoft.Office.Interop.Outlook
     public class UserProperty
     {
         public string Name { get; private set; }
-        public OlUserPropertyType Type { get; private set; }
         public object Value { get; set; }
 
-        internal UserProperty(string name, OlUserPropertyType type)
+        internal UserProperty(string name)
         {
             Name = name;
-            Type = type;
         }
     }
 }
