@@ -308,13 +308,14 @@ public class JobTests : IDisposable
     public void RegistrationAddsAndRemovesTheOutlookAddinKey()
     {
         const string key = @"Software\Microsoft\Office\Outlook\Addins\SecureMail.AddinModule";
-        UI.Run(() => AddinModule.AddinRegister(typeof(AddinModule)));
+        Start();
+        Do("register");
         using (RegistryKey added = Registry.CurrentUser.OpenSubKey(key))
         {
             Assert.Equal("SecureMail", added.GetValue("FriendlyName"));
             Assert.Equal(3, added.GetValue("LoadBehavior"));
         }
-        UI.Run(() => AddinModule.AddinUnregister(typeof(AddinModule)));
+        Do("unregister");
         Assert.Null(Registry.CurrentUser.OpenSubKey(key));
     }
 }

@@ -5,9 +5,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using AddinExpress.MSO;
+using Microsoft.Win32;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 public class Host
@@ -21,6 +23,7 @@ public class Host
   sync [<account> <sender> <subject>]    Send/Receive, the message arriving without NewMailEx
   show <account> <folder>         the items of Inbox, Sent Items, Drafts, Deleted Items or Outbox
   unload | load                   the add-in, as Outlook's COM add-ins list does
+  register | unregister           the add-in for COM, as the registration tool does, then its key
   wait <seconds>
   quit";
 
@@ -99,6 +102,12 @@ public class Host
             case "load":
                 Load();
                 break;
+            case "register":
+                Register(typeof(ComRegisterFunctionAttribute));
+                break;
+            case "unregister":
+                Register(typeof(ComUnregisterFunctionAttribute));
+                break;
             case "quit":
                 Outlook.RaiseQuit();
                 if (Module != null)
@@ -149,6 +158,22 @@ public class Host
         else
             item.GetInspector.Display(false);
         Console.WriteLine("Draft: " + item.Subject + (inline ? " (inline reply)" : " (compose window)"));
+    }
+
+    /// <summary>Calls the add-in's static methods marked with that attribute, then prints the add-in's key.</summary>
+    private void Register(Type attribute)
+    {
+        foreach (MethodInfo method in moduleType.Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+            if (method.IsDefined(attribute, false))
+                method.Invoke(null, new object[] { moduleType });
+        string name = @"Software\Microsoft\Office\Outlook\Addins\" + ADXAddinModule.ProgId(moduleType);
+        using (RegistryKey key = Registry.CurrentUser.OpenSubKey(name))
+        {
+            Console.WriteLine(@"HKEY_CURRENT_USER\" + name + (key == null ? ": absent" : ""));
+            if (key != null)
+                foreach (string value in key.GetValueNames())
+                    Console.WriteLine("  {0} = {1}", value, key.GetValue(value));
+        }
     }
 
     private void Show(string account, string folderName)
