@@ -56,8 +56,7 @@ public class JobTests : IDisposable
     {
         return UI.Run(() =>
         {
-            Outlook.Folders folders = host.Outlook.Session.FindAccount(account).DeliveryStore.GetRootFolder().Folders;
-            Outlook.Items items = Enumerable.Range(1, folders.Count).Select(i => folders[i]).Single(f => f.Name == name).Items;
+            Outlook.Items items = host.Folder(account, name).Items;
             return Enumerable.Range(1, items.Count).Select(i => items[i].ToString()).ToArray();
         });
     }

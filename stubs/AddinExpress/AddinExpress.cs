@@ -115,7 +115,7 @@ namespace AddinExpress.MSO
 
     public class ADXAddinModule : Component
     {
-        private const string AddinsKey = @"Software\Microsoft\Office\Outlook\Addins\";
+        public const string AddinsKey = @"Software\Microsoft\Office\Outlook\Addins\";
         private Outlook.Application application;
 
         public static ADXAddinModule CurrentInstance { get; private set; }

@@ -166,7 +166,7 @@ public class Host
         foreach (MethodInfo method in moduleType.Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
             if (method.IsDefined(attribute, false))
                 method.Invoke(null, new object[] { moduleType });
-        string name = @"Software\Microsoft\Office\Outlook\Addins\" + ADXAddinModule.ProgId(moduleType);
+        string name = ADXAddinModule.AddinsKey + ADXAddinModule.ProgId(moduleType);
         using (RegistryKey key = Registry.CurrentUser.OpenSubKey(name))
         {
             Console.WriteLine(@"HKEY_CURRENT_USER\" + name + (key == null ? ": absent" : ""));
@@ -176,10 +176,16 @@ public class Host
         }
     }
 
-    private void Show(string account, string folderName)
+    /// <summary>The account's folder of that name: Inbox, Sent Items, Drafts, Deleted Items or Outbox.</summary>
+    public Outlook.MAPIFolder Folder(string account, string folderName)
     {
         Outlook.Folders folders = Outlook.Session.FindAccount(account).DeliveryStore.GetRootFolder().Folders;
-        Outlook.MAPIFolder folder = Enumerable.Range(1, folders.Count).Select(i => folders[i]).First(f => f.Name == folderName);
+        return Enumerable.Range(1, folders.Count).Select(i => folders[i]).Single(f => f.Name == folderName);
+    }
+
+    private void Show(string account, string folderName)
+    {
+        Outlook.MAPIFolder folder = Folder(account, folderName);
         Console.WriteLine(folderName + " of " + account + ": " + folder.Items.Count + " item(s)");
         for (int i = 1; i <= folder.Items.Count; i++)
             Console.Write(folder.Items[i]);
