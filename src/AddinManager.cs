@@ -947,10 +947,11 @@ namespace SecureMail
 						string searchIDStr = searchID.ToString();
 						List<ItemSet> queue = new List<ItemSet>();
 						ItemSet item = null;
-						// The whole queue is drained and the entries that don't match are
+						// Each queued entry is looked at once and the entries that don't match are
 						// re-enqueued in their original order. Queue has no remove-by-key, and
-						// several pending entries may wait for different sent copies.
-						while (SentMailSettings.Instance.Items.Count > 0)
+						// several pending entries may wait for different sent copies. A match that
+						// is not sent yet is enqueued again by RestoreSentItem.
+						for (int i = SentMailSettings.Instance.Items.Count; i > 0; i--)
 						{
 							item = SentMailSettings.Instance.Items.Dequeue();
 							if (item.EntryID == searchIDStr)

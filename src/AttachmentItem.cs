@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security;
 
 namespace SecureMail
 {
@@ -33,7 +34,7 @@ namespace SecureMail
     }
 
     /// <summary>
-    /// Only checked attachments are emitted, one &lt;esign&gt; element per file name, unescaped;
+    /// Only checked attachments are emitted, one &lt;esign&gt; element per file name, XML-escaped;
     /// null when none are checked.
     /// </summary>
     internal class AttachmentsSet : List<AttachmentItem>
@@ -45,7 +46,7 @@ namespace SecureMail
             {
                 this.ForEach(at =>
                     {
-                        if (at.Checked) result += "<esign>" + at.FileName + "</esign>";
+                        if (at.Checked) result += "<esign>" + SecurityElement.Escape(at.FileName) + "</esign>";
                     });
             }
             return result;

@@ -53,9 +53,9 @@ namespace SecureMail
         {
             if (!timer.Enabled)
             {
-                // The countdown starts at one tick, so Idle can fire on the first tick after
-                // Start.
-                idleInterval = tickInterval;
+                // The countdown starts at the full delay, so Idle fires only after delayInterval
+                // without input.
+                idleInterval = delayInterval;
                 timer.Interval = tickInterval;
                 timer.Start();
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Security;
 
 namespace SecureMail
 {
@@ -114,8 +115,8 @@ namespace SecureMail
 
         /// <summary>
         /// Fields with no values contribute null, which concatenates as nothing; a message with no
-        /// recipients, flag or checked attachments yields an empty string. Values are inserted
-        /// without XML escaping.
+        /// recipients, flag or checked attachments yields an empty string. Addresses, names and
+        /// file names are XML-escaped.
         /// </summary>
         internal string ToXml()
         {
@@ -232,8 +233,8 @@ namespace SecureMail
         {
             string result = String.Empty;
  
-            if (!String.IsNullOrEmpty(Email)) result += String.Format("<email>{0}</email>", Email);
-            if (!String.IsNullOrEmpty(Name)) result += String.Format("<name>{0}</name>", Name);
+            if (!String.IsNullOrEmpty(Email)) result += String.Format("<email>{0}</email>", SecurityElement.Escape(Email));
+            if (!String.IsNullOrEmpty(Name)) result += String.Format("<name>{0}</name>", SecurityElement.Escape(Name));
 
             return result;
         }

@@ -47,12 +47,15 @@ namespace SecureMail
 
 		public static void Flush()
 		{
-			if (instance != null)
+			lock (lockInstance)
 			{
-				// Drains queued lines before closing; a later AddMessage creates a fresh instance
-				// and reopens the file.
-				instance.InternalDispose();
-				instance = null;
+				if (instance != null)
+				{
+					// Drains queued lines before closing; a later AddMessage creates a fresh
+					// instance and reopens the file.
+					instance.InternalDispose();
+					instance = null;
+				}
 			}
 		}
 
@@ -110,7 +113,8 @@ namespace SecureMail
 
 		public static void AddMessage(string message, bool newLine = false)
 		{
-			GetInstance().InternalPutMessage(message, newLine);
+			lock (lockInstance)
+				GetInstance().InternalPutMessage(message, newLine);
 		}
 	}
 }

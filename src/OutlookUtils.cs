@@ -782,8 +782,8 @@ namespace SecureMail
         }
 
         /// <summary>
-        /// Releases addressEntry when its type is EX, so callers must not use the entry afterwards
-        /// in that case. A non-Exchange entry returns Address directly and is not released.
+        /// An Exchange ("EX") entry is resolved to SMTP; any other returns Address directly. The
+        /// entry is not released: the caller owns it.
         /// </summary>
         internal static string GetSMTPAddress(Outlook.AddressEntry addressEntry)
         {
@@ -808,8 +808,6 @@ namespace SecureMail
                 {
                     smtpAddress = addressEntry.PropertyAccessor.GetProperty(PR_SMTP_ADDRESS) as string;
                 }
-
-                Marshal.ReleaseComObject(addressEntry);
             }
             else
             {
@@ -820,7 +818,7 @@ namespace SecureMail
         }
 
         /// <summary>
-        /// getEntry runs before the SMTP lookup, while addressEntry is still valid.
+        /// getEntry runs before the SMTP lookup; addressEntry is released after both.
         /// </summary>
         internal static string GetSMTPAddress(Outlook.Recipient recipient, Action<Outlook.AddressEntry> getEntry = null)
         {

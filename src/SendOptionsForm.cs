@@ -37,12 +37,11 @@ namespace SecureMail {
               var found = dialogState.Attachments.FirstOrDefault((f) => {
                 return string.Compare(att.FileName, f.FileName, true) == 0;
               });
-              if (found != null) {
+              if (found != null)
                 att.Checked = found.Checked;
-                // Setting the check raises ItemCheck, which writes the same value back to the item
-                // and the saved state.
-                listBoxAttachments.SetItemChecked(i, att.Checked);
-              }
+              // Setting the check raises ItemCheck, which writes the same value back to the item
+              // and the saved state.
+              listBoxAttachments.SetItemChecked(i, att.Checked);
               if (att.Checked)
                 ++selCount;
             }
@@ -72,7 +71,7 @@ namespace SecureMail {
 
     void UpdatePanels() {
       panel2.Visible = eSignAllowed;
-      if (panel2.Visible)
+      if (eSignAllowed)
         panel3.Visible = detailBox1.Expanded;
       else
         panel3.Visible = false;

@@ -72,7 +72,8 @@ namespace SecureMail
         internal static long ParseLong(string value, long defValue = 0)
         {
             long result = defValue;
-            long.TryParse(value, out result);
+            if (!long.TryParse(value, out result))
+                result = defValue;
 
             return result;
         }

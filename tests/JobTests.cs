@@ -263,8 +263,11 @@ public class JobTests : IDisposable
     public void MailThatArrivesWithoutTheNewMailEventIsForwardedAfterSendReceive()
     {
         Start();
+        DateTime synced = DateTime.Now;
         Do("sync alice@corp.example frank@else.example Missed");
         UI.Until(() => Folder("Outbox").Length == 1);
+        // 5 s after Send/Receive, then the idle timer's whole 5 s delay
+        Assert.True(DateTime.Now - synced >= TimeSpan.FromSeconds(8), "Caught up after " + (DateTime.Now - synced));
         Assert.Contains("Subject: FW: Missed", Folder("Outbox").Single());
     }
 
@@ -280,6 +283,15 @@ public class JobTests : IDisposable
         Assert.Contains("CC: erin@else.example", copy);
         Assert.Contains("Body: Sent as private via " + Vault + ".", copy);
         Assert.Contains("Subject: FW: Hello", Folder("Deleted Items").Single());
+
+        // A private mail that has not gone yet, put in Sent Items by hand, waits for its sent copy.
+        SendSecure("rbSendAll");
+        Outlook.MailItem unsent = UI.Run(() => (Outlook.MailItem)host.Folder(Alice, "Outbox").Items[1]);
+        int queued = SentMailSettings.Instance.Items.Count;
+        System.Threading.Thread move = new System.Threading.Thread(() => unsent.Move(host.Folder(Alice, "Sent Items"))) { IsBackground = true };
+        move.Start();
+        Assert.True(move.Join(10000), "Sent Items' watcher hangs");
+        Assert.Equal(queued, SentMailSettings.Instance.Items.Count);
     }
 
     [Fact]

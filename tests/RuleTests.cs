@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using System.Windows.Forms;
 using SecureMail;
 using Xunit;
@@ -32,6 +33,9 @@ public class RuleTests
         set.Attachments[0].Checked = false;
         Assert.Equal("<to><email>carol@else.example</email><name>Carol</name>;<email>dan@corp.example</email><name>Dan</name></to>"
             + "<bcc><email>bob@corp.example</email></bcc>", set.ToXml());
+
+        set.Attachments.Add(new AttachmentItem("R&D <draft>.pdf") { Checked = true });
+        Assert.EndsWith("<esign>R&amp;D &lt;draft&gt;.pdf</esign>", set.ToXml());
     }
 
     [Fact]
@@ -58,6 +62,7 @@ public class RuleTests
         Assert.Equal("carol@else.example", new AddressEntry("carol@else.example", "carol@else.example", 1).ToString());
         Assert.Equal("carol <carol.at.else.example@relay.example>", new AddressEntry("carol@else.example", "carol.at.else.example@relay.example", 1).ToString());
         Assert.Equal("<email>dan@corp.example</email><name>Dan Brown</name>", new AddressEntry("Dan Brown", "dan@corp.example", 1).ToXml());
+        Assert.Equal("<email>tj@else.example</email><name>Tom &amp; Jerry</name>", new AddressEntry("Tom & Jerry", "tj@else.example", 1).ToXml());
     }
 
     [Fact]
@@ -93,6 +98,7 @@ public class RuleTests
         Assert.True(loaded.CheckIsProcessed("new"));
         Assert.False(loaded.CheckIsProcessed("old"));
         Assert.Equal(received, loaded.GetFolderSettings("INBOX").LastReceived);
+        Assert.Equal(7, Utils.ParseLong("", 7));
     }
 
     [Fact]
@@ -146,5 +152,24 @@ public class RuleTests
                 Assert.True(form.Find<DetailBox>("detailBox1").Expanded);
             }
         });
+    }
+
+    [Fact]
+    public void TheLogKeepsEveryLineWhileAnotherThreadFlushes()
+    {
+        string folder = Path.Combine(UI.DataFolder, "config", Consts.CompanyName, Consts.ProductName, "Logs");
+        Exception error = null;
+        Thread writer = new Thread(() =>
+        {
+            try { for (int i = 0; i < 1000; i++) Log.AddMessage("Line " + i + "."); }
+            catch (Exception e) { error = e; }
+        });
+        writer.Start();
+        while (writer.IsAlive)
+            Log.Flush();
+        Log.Flush();
+        Assert.Null(error);
+        string log = File.ReadAllText(Directory.GetFiles(folder).Single());
+        Assert.All(Enumerable.Range(0, 1000), i => Assert.Contains(" Line " + i + ".", log));
     }
 }
