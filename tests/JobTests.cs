@@ -133,7 +133,8 @@ public class JobTests : IDisposable
             UI.Post(() => ClickLink(dialog.Find<System.Windows.Forms.LinkLabel>("linkDeleteItem")));
             UI.Form<System.Windows.Forms.Form>(Consts.CompanyName).Press(answer);
         }
-        Assert.Equal(0, UI.Run(() => dialog.Find<System.Windows.Forms.ListBox>("lbAccounts").SelectedIndex));
+        // The message box hides before its handler goes on to delete.
+        UI.Until(() => dialog.Find<System.Windows.Forms.ListBox>("lbAccounts").SelectedIndex == 0);
         dialog.Press("OK");
         Assert.Equal(new[] { Alice, "carol@else.example" }, SecureAccountOptions.Load().Items.Select(a => a.AccountEmail));
     }
