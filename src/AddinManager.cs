@@ -354,10 +354,10 @@ namespace SecureMail
 								Log.AddMessage(" Try to moves the Item to folder: " + name);
 								item.Move(sentItems);
 								Log.AddMessage(" Item moves successfully");
-								Marshal.ReleaseComObject(sentItems);
 							}
 							else
 								Log.AddMessage(" The Item already exists in this folder");
+							Marshal.ReleaseComObject(sentItems);
 						}
 					}
 				}
@@ -680,6 +680,7 @@ namespace SecureMail
 						Recipient recipient = recipients.Add(eaddr);
 						recipient.Type = a.EntryType;
 						recipient.Resolve();
+						Marshal.ReleaseComObject(recipient);
 					});
 				}
 				else
@@ -688,6 +689,7 @@ namespace SecureMail
 					Recipient recipient = recipients.Add(scAccount.SecureEmail);
 					recipient.Type = (int)OlMailRecipientType.olTo;
 					recipient.Resolve();
+					Marshal.ReleaseComObject(recipient);
 				}
 				Marshal.ReleaseComObject(recipients);
 			}
@@ -808,14 +810,16 @@ namespace SecureMail
 					inserted = true;
 					break;
 				case OlBodyFormat.olFormatHTML:
-					Regex bodyBegin = new Regex("<body[^>]*>");
+					Regex bodyBegin = new Regex("<body[^>]*>", RegexOptions.IgnoreCase);
 					try
 					{
 						Match match = bodyBegin.Match(mailIem.HTMLBody);
-						if (match != null)
+						if (match.Success)
+						{
 							mailIem.HTMLBody = mailIem.HTMLBody.Insert(match.Index + match.Length,
 								string.Format("<p class=MsoNormal>{0}</p><br/>", text));
-						inserted = true;
+							inserted = true;
+						}
 					}
 					catch (Exception)
 					{

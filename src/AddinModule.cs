@@ -155,10 +155,10 @@ namespace SecureMail {
                   // recognised as ours and the send is resumed in the popped-out inspector.
                   scSending = true;
                   fInspector.Display(Type.Missing);
+                  Marshal.ReleaseComObject(fInspector);
                 }
               }
-              // Only the inline response object is released here; the mail item and inspector
-              // obtained from it are not released.
+              // The mail item is the inline response object itself, so releasing it once is enough.
               Marshal.ReleaseComObject(inlineResponse);
             }
           }

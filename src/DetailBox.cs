@@ -93,6 +93,7 @@ namespace SecureMail
 			link = new LinkLabel();
 			link.Dock = DockStyle.Fill;
 			link.LinkColor = Color.Black;
+			link.LinkBehavior = linkBehavior;
 			link.Padding = new System.Windows.Forms.Padding(2, 0, 0, 0);
 			link.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			link.VisitedLinkColor = System.Drawing.Color.Black;

@@ -31,12 +31,13 @@ namespace SecureMail
 
 			var fileName = $"{path}\\{DateTime.Today:ddMMyy}.txt";
 
-			receiver = new LogReceiver();
-			receiver.CommandReceived += OnCommandReceived;
 			fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
 			sw = new StreamWriter(fs);
 			// Seeking to the end appends; OpenOrCreate alone would overwrite from the start.
 			fs.Seek(0, SeekOrigin.End);
+			// The window comes after the file, so a file that can't be opened leaves no window.
+			receiver = new LogReceiver();
+			receiver.CommandReceived += OnCommandReceived;
 		}
 
 		private void OnCommandReceived(IntPtr wParam, IntPtr lParam)

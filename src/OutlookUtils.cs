@@ -43,11 +43,16 @@ namespace SecureMail
             if (pa != null)
             {
                 // GetProperty throws when the store lacks the property; this method does not catch
-                // it.
-                object prop = pa.GetProperty(NS_PROPTAG + mapiObjectID);
-                entryID = pa.BinaryToString(prop);
-
-                Marshal.ReleaseComObject(pa);
+                // it, but still releases the accessor.
+                try
+                {
+                    object prop = pa.GetProperty(NS_PROPTAG + mapiObjectID);
+                    entryID = pa.BinaryToString(prop);
+                }
+                finally
+                {
+                    Marshal.ReleaseComObject(pa);
+                }
             }
 
             return entryID;
@@ -705,9 +710,11 @@ namespace SecureMail
                         string id = GetAccountStoreID(account);
                         if (string.Compare(id, store.StoreID, true) == 0)
                         {
-                            result = account;
                             // Every later account is still visited and released; if two accounts
-                            // share the store, the last match wins.
+                            // share the store, the last match wins and the earlier one is released.
+                            if (result != null)
+                                Marshal.ReleaseComObject(result);
+                            result = account;
                             return false;
                         }
                         return true;
