@@ -99,7 +99,7 @@ namespace SecureMail
 		internal AddinManager()
 		{
 			asyncDispather = new AsyncDispatcher();
-			outlookApp = module.OutlookApp; ;
+			outlookApp = module.OutlookApp;
 			syncObjects = new List<SyncObject>();
 			newMailFolders = new List<MailFolder>();
 			restrictFolders = new Queue<MailFolder>();
@@ -153,7 +153,7 @@ namespace SecureMail
 			{
 				OutlookUtils.EnumAccounts(outlookApp, (account) =>
 				{
-					SecureAccountItem scAccount = scAccounts.AddItem(((_Account)account).SmtpAddress);
+					SecureAccountItem scAccount = scAccounts.AddItem(account.SmtpAddress);
 					scAccount.StoreID = OutlookUtils.GetAccountStoreID(account);
 					scAccounts.Updated = true;
 					return true;
@@ -300,9 +300,9 @@ namespace SecureMail
 				SCAccounts.Save();
 				OutlookUtils.EnumAccounts(outlookApp, (account) =>
 				{
-					if (!string.IsNullOrEmpty(((_Account)account).SmtpAddress))
+					if (!string.IsNullOrEmpty(account.SmtpAddress))
 					{
-						string addr = ((_Account)account).SmtpAddress.ToLower();
+						string addr = account.SmtpAddress.ToLower();
 						foreach (SecureAccountItem item in SCAccounts.Items) {
 							if (item.AccountEmail.ToLower() == addr) {
 								item.StoreID = OutlookUtils.GetAccountStoreID(account);

@@ -39,7 +39,7 @@ namespace SecureMail
         {
             string entryID = null;
 
-            Outlook.PropertyAccessor pa = (Outlook.PropertyAccessor)store.PropertyAccessor;
+            Outlook.PropertyAccessor pa = store.PropertyAccessor;
             if (pa != null)
             {
                 // GetProperty throws when the store lacks the property; this method does not catch

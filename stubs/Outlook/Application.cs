@@ -225,12 +225,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal void End() { if (SyncEnd != null) SyncEnd(); }
     }
 
-    public interface _Account
-    {
-        string SmtpAddress { get; }
-    }
-
-    public class Account : _Account
+    public class Account
     {
         public NameSpace Session { get; private set; }
         public string SmtpAddress { get; private set; }
